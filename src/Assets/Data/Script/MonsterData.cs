@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class MonsterData : ScriptableObject
+{
+    public  static List<MonsterParam> _List;
+
+    void OnEnable()
+    {
+        _List = List;
+}
+
+    public static Enemy getRandomEnemy()
+    {
+        //0からリストの末尾のインデックスまでの乱数を生成
+        var rnd = new System.Random();
+        int altindex = rnd.Next(_List.Count);
+
+        return new Enemy(_List[altindex]);
+    }
+
+    public List<MonsterParam> List = new List<MonsterParam>();
+}
+
+[System.Serializable]
+public class MonsterItem
+{
+    [SerializeField] public ActionData data;
+    [SerializeField] public float DropPer;
+}
