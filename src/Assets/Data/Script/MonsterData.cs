@@ -29,3 +29,17 @@ public class MonsterItem
     [SerializeField] public ActionData data;
     [SerializeField] public float DropPer;
 }
+
+[System.Serializable]
+public class MonsterParam
+{
+    public string name;
+    public Texture2D image;
+    public Texture2D icon;
+    public int Hp;
+    public int Sp;
+    public int Atk;
+    public int Def;
+    public int Size;
+    public ElementType Weak;
+}

@@ -1,0 +1,16 @@
+// Stand-in for CRI ADX2's Unity plug-in (CriWare): a sound source that holds its cue and volume and
+// whether it is playing. No sound is made.
+using UnityEngine;
+
+namespace CriWare
+{
+    public class CriAtomSource : Behaviour
+    {
+        public string cueName = "";
+        public float volume = 1;
+        public bool playing { get; private set; }
+
+        public void Play() => playing = true;
+        public void Stop() => playing = false;
+    }
+}
