@@ -48,14 +48,14 @@ static class Game
     public static T Field<T>(object target, string name) =>
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
-    /// <summary>キャラクター選択から戦闘を始め、最初の行動選択まで進める。changeData は戦闘前にデータを変える</summary>
-    public static void StartBattle(bool second = false, System.Action changeData = null)
+    /// <summary>キャラクター選択から戦闘を始め、最初の行動選択まで進める。prepare は戦闘シーンの Start の前に呼ぶ</summary>
+    public static void StartBattle(bool second = false, System.Action prepare = null)
     {
         Scenes.Setup();
-        changeData?.Invoke();
         Frames(2);
         if (second) Press(KeyCode.RightArrow);
         Press(KeyCode.Return);
+        prepare?.Invoke();
         Until(() => Selecting);
     }
 
@@ -65,6 +65,8 @@ static class Game
     public static Team enemies => Field<Team>(ui, "enemies");
     public static Timeline timeline => Field<Timeline>(ui.timelineUI, "timeline");
     public static string cue => GameObject.Find("BGM").GetComponent<CriWare.CriAtomSource>().cueName;
+    public static Battle battle => GameObject.Find("Battle").GetComponent<Battle>();
+    public static string log => Field<TMPro.TextMeshProUGUI>(GameObject.Find("UI/Log").GetComponent<UILog>(), "logTMP")?.text;
     public static UITask[] uiTasks => ui.timelineUI.GetComponentsInChildren<UITask>();
     public static string Text(UITask uiTask) => uiTask.GetComponentInChildren<TMPro.TMP_Text>().text;
 }
