@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,12 +34,9 @@ static class Game
     }
 
     // 非同期処理をフレームを回して最後まで進める
-    public static void Complete(Func<UniTask> start)
+    public static void Complete(UniTask task)
     {
-        var saved = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(null);
-        var awaiter = start().GetAwaiter();
-        SynchronizationContext.SetSynchronizationContext(saved);
+        var awaiter = task.GetAwaiter();
         Until(() => awaiter.IsCompleted);
         awaiter.GetResult();
     }

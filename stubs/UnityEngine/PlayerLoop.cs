@@ -32,31 +32,24 @@ namespace UnityEngine
         /// <summary>1フレーム: Start、FixedUpdate、その待ち、入力、Update、その他の待ち、シーン切り替え</summary>
         public static void Frame()
         {
-            var previous = SynchronizationContext.Current;
+            //フレームを回すスレッドの継続はすべてフレームの中で動く
             SynchronizationContext.SetSynchronizationContext(context);
-            try
+            time += 20;
+            var components = roots.ToArray().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).ToArray();
+            foreach (var component in components)
             {
-                time += 20;
-                var components = roots.ToArray().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).ToArray();
-                foreach (var component in components)
-                {
-                    if (!Live(component) || component.started) continue;
-                    component.started = true;
-                    Call(component, "Start");
-                }
-                Run(components, "FixedUpdate");
-                Resume(true);
-                EventSystem.current.Process();
-                context.Drain();
-                Run(components, "Update");
-                Resume(false);
-                if (nextScene is not null) BuildScene();
-                Input.held.Clear();
+                if (!Live(component) || component.started) continue;
+                component.started = true;
+                Call(component, "Start");
             }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+            Run(components, "FixedUpdate");
+            Resume(true);
+            EventSystem.current.Process();
+            context.Drain();
+            Run(components, "Update");
+            Resume(false);
+            if (nextScene is not null) BuildScene();
+            Input.held.Clear();
         }
 
         static bool Live(MonoBehaviour component) => component && component.enabled && component.gameObject.activeInHierarchy;
