@@ -1,8 +1,11 @@
 // Plays the game from the console: runs a frame every 20 ms and turns keys into keys held for one frame.
+// The target arrow is drawn as a line naming the enemy it points at.
 using System;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
+int shownTarget = -1;
 Scenes.Setup();
 Console.WriteLine("←→ / A D: 選ぶ   ↑↓: 移動   Return: 決定   Escape: 戻る   Q: 終了");
 while (true)
@@ -23,5 +26,15 @@ while (true)
         }
     }
     PlayerLoop.Frame();
+    ShowTarget();
     Thread.Sleep(20);
+}
+
+void ShowTarget()
+{
+    var select = GameObject.Find("Target")?.GetComponent<UISelectTarget>();
+    var enemies = select ? (Team)typeof(UISelectTarget).GetField("enemies", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(select) : null;
+    var target = enemies?.allMember.IndexOf(select.getSelectedEnemy()) ?? -1;
+    if (target != shownTarget && target >= 0) Console.WriteLine($"ターゲット: {target + 1}. {enemies.allMember[target].name}");
+    shownTarget = target;
 }
