@@ -32,11 +32,9 @@ public static class Scenes
         return go;
     }
 
-    static T Text<T>(string name, GameObject parent, string text = "") where T : TMP_Text, new()
+    static void Text(string name, GameObject parent, string text = "")
     {
-        var tmp = Make(name, parent).AddComponent<T>();
-        tmp.text = text;
-        return tmp;
+        Make(name, parent).AddComponent<TextMeshProUGUI>().text = text;
     }
 
     static void BuildSelect()
@@ -48,9 +46,9 @@ public static class Scenes
         Make("highlight", character).AddComponent<Image>().enabled = false;
 
         Make("player");
-        Text<TextMeshProUGUI>("name", null);
-        Text<TextMeshProUGUI>("type", null);
-        Text<TextMeshProUGUI>("explanation", null);
+        Text("name", null);
+        Text("type", null);
+        Text("explanation", null);
         var menu = Make("SelectMenu").AddComponent<SelectMenu>();
         Serializer.Set(menu, "CharacterPrefab", character);
         menu.team = team;
@@ -80,7 +78,7 @@ public static class Scenes
         var uiTask = Make("UITask").AsPrefab();
         uiTask.AddComponent<Canvas>();
         var taskScript = uiTask.AddComponent<UITask>();
-        Text<TextMeshProUGUI>("Timeline", uiTask);
+        Text("Timeline", uiTask);
         Make("UserIcon", uiTask).AddComponent<Image>();
         var targetIcons = Make("TargetIcons", uiTask);
         targetIcons.AddComponent<Canvas>().enabled = false;
@@ -101,7 +99,7 @@ public static class Scenes
             var button = Make(name, category);
             button.AddComponent<Button>().onClick.AddListener(click);
             button.AddComponent<UISelectButton>();
-            Text<TextMeshProUGUI>("Label", button, name);
+            Text("Label", button, name);
             Make("Highlight", button).AddComponent<Image>().enabled = false;
         }
         var slots = PlayerData._List.Max(p => Math.Max(p.Attacks.Count, Math.Max(p.Magics.Count, p.Items.Count)));
@@ -115,13 +113,13 @@ public static class Scenes
                 var button = Make(name + i, slot);
                 button.AddComponent<Button>();
                 button.AddComponent<UIActionButton>();
-                Text<TextMeshProUGUI>(name + i + "-Label", button);
+                Text(name + i + "-Label", button);
             }
         }
         Make("EscBack", selectAction);
         var help = Make("SkillHelpUI", selectAction);
         help.AddComponent<Animator>();
-        Text<TextMeshProUGUI>("Help", help);
+        Text("Help", help);
 
         Make("Target", ui).AddComponent<UISelectTarget>();
         var damage = Make("Damage", ui);
@@ -134,8 +132,8 @@ public static class Scenes
         var hp = Make("HPUI", info);
         hp.AddComponent<InfoUI>();
         Make("HPbar", hp).AddComponent<Image>();
-        Text<TextMeshProUGUI>("Playernamespace", hp);
-        Text<TextMeshProUGUI>("SP", Make("PlayerCostUI", info));
+        Text("Playernamespace", hp);
+        Text("SP", Make("PlayerCostUI", info));
 
         var actors = Make("3D");
         var plane = Make("Plane").AsPrefab();
