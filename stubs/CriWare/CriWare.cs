@@ -1,5 +1,5 @@
-// Stand-in for CRI ADX2's Unity plug-in (CriWare): a sound source that holds its cue and volume and
-// whether it is playing. No sound is made.
+// Stand-in for CRI ADX2's Unity plug-in (CriWare): a sound source that holds its cue and volume.
+// No sound is made.
 using UnityEngine;
 
 namespace CriWare
@@ -8,9 +8,7 @@ namespace CriWare
     {
         public string cueName = "";
         public float volume = 1;
-        public bool playing { get; private set; }
-
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
+        public void Play() { }
+        public void Stop() { }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -25,7 +24,6 @@ namespace UnityEngine
         public static Vector3 zero => default;
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion
@@ -84,16 +82,14 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Material : Object
     {
-        public Texture mainTexture;
         public Material() { }
-        public Material(Material source) { mainTexture = source.mainTexture; }
-        public void SetTexture(string name, Texture value) => mainTexture = value;
+        public Material(Material source) { }
+        public void SetTexture(string name, Texture value) { }
     }
 
     public class Renderer : Component
@@ -104,9 +100,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         bool loop;
-        public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
-        public void Play() => isPlaying = true;
+        public void Play() { }
 
         public struct MainModule
         {
