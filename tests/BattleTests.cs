@@ -114,6 +114,20 @@ public class BattleTests
     }
 
     [Fact]
+    public void ReplacingALowerTaskWithAnUpperOneSwapsTheirRows()
+    {
+        StartBattle(prepare: () => { foreach (var monster in MonsterData._List) monster.Sp = 40; });
+        var tasks = timeline.tasks;
+        var (upper, lower) = (tasks[1], tasks[4]);
+        (tasks[1], tasks[4]) = (lower, upper);
+        Complete(ui.timelineUI.ReplaceAsync(lower, upper));
+
+        var prefabs = Field<List<UITask>>(ui.timelineUI, "prefabs");
+        Assert.Equal(tasks, prefabs.Select(p => p.GetTask()));
+        Assert.Equal(Enumerable.Range(0, tasks.Count), prefabs.Select(p => p.number));
+    }
+
+    [Fact]
     public void AttacksAtTheSameTimeFromBothSidesOffsetEachOther()
     {
         StartBattle();

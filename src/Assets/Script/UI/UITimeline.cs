@@ -204,6 +204,10 @@ public class UITimeline : MonoBehaviour
     {
         int i1 = GetPrefabIndex(task1);
         int i2 = GetPrefabIndex(task2);
+        if (i1 > i2)
+        {
+            (task1, task2, i1, i2) = (task2, task1, i2, i1);
+        }
 
         await Remove(task1);
         await Insert(task2, i1, false, true);

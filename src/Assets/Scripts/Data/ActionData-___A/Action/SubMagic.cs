@@ -18,7 +18,7 @@ internal class EnchantCrysta : SubMagicScript
     {
         args.task.element = ElementType.Crystal;
         await UniTask.CompletedTask;
-        UnityEngine.Debug.Log("流動属性を追加");
+        UnityEngine.Debug.Log("結晶属性を追加");
 
         await args.ui.ShowLog("スキルに結晶属性が付与された！");
     }
