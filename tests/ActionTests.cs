@@ -101,6 +101,46 @@ public class ActionTests
     }
 
     [Fact]
+    public void HumanismHitsOnlyWhenTheCasterOutlastsTheEnemiesAfterIt()
+    {
+        StartBattle(second: true);
+        var target = Target();
+        var humanism = new Task(Skill("ヒューマニズム"), player, target, Scenes.team.players, enemies) { time = 10 };
+        var timeline = new Timeline();
+        timeline.Add(humanism);
+        timeline.Add(new Task(Skill("斬撃"), player, target, Scenes.team.players, enemies) { time = 7 });
+        timeline.Add(new Task(Skill("斬撃"), target, player, enemies, Scenes.team.players) { time = 6 });
+        player.battleStatus.Sp = 5;
+
+        int HumanismDamage(int enemySp)
+        {
+            target.battleStatus.Sp = enemySp;
+            return Damage(target, () => Complete(humanism.action.exec(new ActionArgs(humanism, timeline, ui))));
+        }
+        Assert.True(HumanismDamage(4) > 0);
+        Assert.Equal(0, HumanismDamage(0));
+    }
+
+    [Fact]
+    public void PinakaAndYasakaniMoveTheCasterUpAndTradeTimes()
+    {
+        StartBattle(second: true);
+        var target = Target();
+        foreach (var name in new[] { "ピナーカ", "ヤサカニ" })
+        {
+            var first = new Task(Skill("斬撃"), target, player, enemies, Scenes.team.players) { time = 10 };
+            var caster = new Task(Skill(name), player, target, Scenes.team.players, enemies) { time = 9 };
+            var timeline = new Timeline();
+            timeline.Add(first);
+            timeline.Add(caster);
+            Complete(ui.timelineUI.ResetAsync(player, timeline));
+            Complete(caster.action.beforeExec(new ActionArgs(caster, timeline, ui)));
+            Assert.Equal(new[] { caster, first }, timeline.tasks);
+            Assert.Equal(new[] { 10, 9 }, timeline.tasks.Select(t => t.time));
+        }
+    }
+
+    [Fact]
     public void ThePotionHealsUpToMaxHp()
     {
         StartBattle();

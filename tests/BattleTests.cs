@@ -111,6 +111,9 @@ public class BattleTests
 
         Press(KeyCode.DownArrow);
         Assert.Equal(8, ui.timelineUI.baseY);
+
+        StartBattle(prepare: () => Serializer.Set(battle, "showEnemyTasks", 200));
+        Assert.All(uiTasks, t => Assert.NotEqual("", Text(t)));
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using UnityEngine;
 public class MonsterData : ScriptableObject
 {
     public  static List<MonsterParam> _List;
+    static System.Random rnd = new System.Random();
 
     void OnEnable()
     {
@@ -14,7 +15,6 @@ public class MonsterData : ScriptableObject
     public static Enemy getRandomEnemy()
     {
         //0からリストの末尾のインデックスまでの乱数を生成
-        var rnd = new System.Random();
         int altindex = rnd.Next(_List.Count);
 
         return new Enemy(_List[altindex]);

@@ -14,7 +14,7 @@ public class UITimeline : MonoBehaviour
     int insertPrefabCount;
     Timeline timeline;
     UISelectTarget UITarget;
-    int max;
+    int max = 200;
     public bool locked = false;
     float scrollspeed = 8;
     List<Task> predictTasks;

@@ -8,6 +8,7 @@ public class AttackList : ScriptableObject
     [SerializeField] private List<AttackData> List;
 
     static List<AttackData> _List = new List<AttackData>();
+    static System.Random rnd = new System.Random();
 
     //デバッグ時には毎回呼ばれる
     private void OnEnable()
@@ -21,7 +22,6 @@ public class AttackList : ScriptableObject
 	public static AttackData getRandomData()
 	{
 		//0からリストの末尾のインデックスまでの乱数を生成
-		var rnd = new System.Random();
 		int altindex = rnd.Next(_List.Count);
 
 		return _List[altindex];

@@ -7,6 +7,7 @@ public class MagicList : ScriptableObject
 	[SerializeField] private List<MagicData> List;
 
 	static List<MagicData> _List = new List<MagicData>();
+	static System.Random rnd = new System.Random();
 
 	//デバッグ時には毎回呼ばれる
 	void OnEnable()
@@ -20,7 +21,6 @@ public class MagicList : ScriptableObject
 	public static MagicData getRandomData()
 	{
 		//0からリストの末尾のインデックスまでの乱数を生成
-		var rnd = new System.Random();
 		int altindex = rnd.Next(_List.Count);
 
 		return _List[altindex];

@@ -8,6 +8,7 @@ public class SubMagicList : ScriptableObject
 	[SerializeField] private List<SubMagicData> List;
 
 	[SerializeField] static List<SubMagicData> _List = new List<SubMagicData>();
+	static System.Random rnd = new System.Random();
 
 	//デバッグ時には毎回呼ばれる
 	void OnEnable()
@@ -33,7 +34,6 @@ public class SubMagicList : ScriptableObject
 
 	public static SubMagicData getRandom()
 	{
-		var rnd = new System.Random();
 		int altindex = rnd.Next(_List.Count);
 		return _List[altindex];
 	}

@@ -32,11 +32,11 @@ public abstract class Action
     public GameObject effect { get;}
     protected ActionScript script { get; }
     int Cost;
+    static System.Random random = new System.Random();
 
 
     public void setAdditionalCost()
     {
-        var random = new System.Random();
         this.additionalCost = random.Next(0, (this.maxAdditionalCost));
     }
 

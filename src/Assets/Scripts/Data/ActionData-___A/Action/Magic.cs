@@ -68,7 +68,7 @@ internal class Humanism : MagicScript
         foreach (var i in args.timeline.tasks)
         {
             if (args.task == i) isSkip = true;
-            if (isSkip && args.task.targetTeam.isMember(i.user) && !isInTasks(skipTaskList, args.task.user)) skipTaskList.Add(args.task);          
+            if (isSkip && args.task.targetTeam.isMember(i.user) && !isInTasks(skipTaskList, i.user)) skipTaskList.Add(i);          
         }
 
 
@@ -88,7 +88,7 @@ internal class Humanism : MagicScript
         }
 
         if(ownerTaskEnd == null) totalTime = args.task.time - args.task.user.battleStatus.Sp;
-        else totalTime = ownerTaskEnd.time - ownerTaskEnd.time;
+        else totalTime = args.task.time - ownerTaskEnd.time;
 
 
         if (totalTime < skipTime) return;
@@ -196,7 +196,7 @@ internal class Necessita : MagicScript
         }
 
         if (ownerTaskEnd == null) totalTime2 = args.task.time - args.task.user.battleStatus.Sp;
-        else totalTime2 = ownerTaskEnd.time - ownerTaskEnd.time;
+        else totalTime2 = args.task.time - ownerTaskEnd.time;
 
         var hitTime = totalTime2 - totalTime;
         if(hitTime < 0) hitTime = 0;
@@ -241,10 +241,11 @@ internal class Pinaka : MagicScript
         {
             if (args.task == i && cnt > 0)
             {
+                var time = args.timeline.tasks[cnt - 1].time;
                 args.timeline.tasks[cnt] = args.timeline.tasks[cnt - 1];
-                args.timeline.tasks[cnt].time = args.timeline.tasks[cnt - 1].time;
+                args.timeline.tasks[cnt].time = args.task.time;
                 args.timeline.tasks[cnt - 1] = args.task;
-                args.timeline.tasks[cnt - 1].time = args.task.time;
+                args.timeline.tasks[cnt - 1].time = time;
 
 
                 await args.ui.timelineUI.ReplaceAsync(args.task, args.timeline.tasks[cnt]);
@@ -318,10 +319,11 @@ internal class Yasakani : MagicScript
         {
             if (args.task == i && cnt > 0)
             {
+                var time = args.timeline.tasks[cnt - 1].time;
                 args.timeline.tasks[cnt] = args.timeline.tasks[cnt - 1];
-                args.timeline.tasks[cnt].time = args.timeline.tasks[cnt - 1].time;
+                args.timeline.tasks[cnt].time = args.task.time;
                 args.timeline.tasks[cnt - 1] = args.task;
-                args.timeline.tasks[cnt - 1].time = args.task.time;
+                args.timeline.tasks[cnt - 1].time = time;
 
 
                 await args.ui.timelineUI.ReplaceAsync(args.task, args.timeline.tasks[cnt]);
