@@ -15,9 +15,9 @@ public class MonsterData : ScriptableObject
     public static Enemy getRandomEnemy()
     {
         //0からリストの末尾のインデックスまでの乱数を生成
-        int altindex = rnd.Next(_List.Count);
+        int index = rnd.Next(_List.Count);
 
-        return new Enemy(_List[altindex]);
+        return new Enemy(_List[index]);
     }
 
     public List<MonsterParam> List = new List<MonsterParam>();

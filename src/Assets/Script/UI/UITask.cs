@@ -54,11 +54,11 @@ internal class UITask : MonoBehaviour
         SetPosition();
     }
 
-    public void SetTask(Task task, int number,int maxNUmber,bool hide)
+    public void SetTask(Task task, int number,int maxNumber,bool hide)
     {
         this.task = task;
         this.number = number;
-        this.maxNumber = maxNUmber - 1;
+        this.maxNumber = maxNumber - 1;
         if (hide)
         {
             tmp.SetText("");

@@ -21,9 +21,9 @@ public class MagicList : ScriptableObject
 	public static MagicData getRandomData()
 	{
 		//0からリストの末尾のインデックスまでの乱数を生成
-		int altindex = rnd.Next(_List.Count);
+		int index = rnd.Next(_List.Count);
 
-		return _List[altindex];
+		return _List[index];
 	}
 	/// <summary>
 	/// 指定された名称のスキルデータを取得する

@@ -34,7 +34,7 @@ public class SubMagicList : ScriptableObject
 
 	public static SubMagicData getRandom()
 	{
-		int altindex = rnd.Next(_List.Count);
-		return _List[altindex];
+		int index = rnd.Next(_List.Count);
+		return _List[index];
 	}
 }

@@ -35,13 +35,13 @@ internal class Humanism : MagicScript
         var task1 = args.timeline.tasks[swapIndex1];
         var task2 = args.timeline.tasks[swapIndex2];
 
-        var timel1 = task1.time;
-        var timel2 = task2.time;
+        var time1 = task1.time;
+        var time2 = task2.time;
 
         args.timeline.tasks[swapIndex1] = task2;
-        args.timeline.tasks[swapIndex1].time = timel1;
+        args.timeline.tasks[swapIndex1].time = time1;
         args.timeline.tasks[swapIndex2] = task1;
-        args.timeline.tasks[swapIndex2].time = timel2;
+        args.timeline.tasks[swapIndex2].time = time2;
 
 
         //UIを更新する
@@ -153,13 +153,13 @@ internal class Necessita : MagicScript
         var task1 = args.timeline.tasks[swapIndex1];
         var task2 = args.timeline.tasks[swapIndex2];
 
-        var timel1 = task1.time;
-        var timel2 = task2.time;
+        var time1 = task1.time;
+        var time2 = task2.time;
 
         args.timeline.tasks[swapIndex1] = task2;
-        args.timeline.tasks[swapIndex1].time = timel1;
+        args.timeline.tasks[swapIndex1].time = time1;
         args.timeline.tasks[swapIndex2] = task1;
-        args.timeline.tasks[swapIndex2].time = timel2;
+        args.timeline.tasks[swapIndex2].time = time2;
 
 
         //UIを更新する
