@@ -82,8 +82,7 @@ public class UI : MonoBehaviour
         allUI.Add(GameObject.Find("UI/Timeline"));
 
         GameObject CriMagEfEffect = Instantiate(waitingmagiceffect,new Vector3(1.2f,-0.6f,3.4f), Quaternion.Euler(90f,0f,0f));
-        var main = CriMagEfEffect.GetComponent<ParticleSystem>().main;
-        WaitMagEffectCon = main;
+        WaitMagEffectCon = CriMagEfEffect.GetComponent<ParticleSystem>().main;
         CriMagEfEffect.SetActive(false);
         selectActionUI.CriMagEf = CriMagEfEffect;
 

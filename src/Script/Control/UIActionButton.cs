@@ -52,8 +52,6 @@ public class UIActionButton : MonoBehaviour,
     public void OnSelect(BaseEventData eventData){
 
        
-        var se = GameObject.Find("BGM").GetComponent<SoundEffect>();
-
         
         skillname = this.gameObject.GetComponentInChildren<TMP_Text>();
 

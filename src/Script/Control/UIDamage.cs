@@ -50,7 +50,7 @@ public class UIDamage : MonoBehaviour
 
         
         // Canvasのローカル座標に変換した座標値をUIの座標にセット
-        ((this.transform as RectTransform)).localPosition = resultPosition;
+        (transform as RectTransform).localPosition = resultPosition;
 
     }
 }

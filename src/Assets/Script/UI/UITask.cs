@@ -38,7 +38,7 @@ internal class UITask : MonoBehaviour
         secretImg = transform.GetChild(5).GetComponent<Image>();
         targetIcons = new List<Image>();
         userIcon = transform.GetChild(1).GetComponent<Image>();
-        Transform trans = transform.GetChild(2).transform;
+        Transform trans = transform.GetChild(2);
         targetIconsCanvas = trans.GetComponent<Canvas>();
         for (int i = 0; i < 5; i++)
         {
@@ -183,7 +183,7 @@ internal class UITask : MonoBehaviour
         if (index <= number)
         {
             number++;
-            fixY += 40;
+            fixY += taskHeight;
             vec = -1;
         }
         else
@@ -205,7 +205,7 @@ internal class UITask : MonoBehaviour
         if (index <= number)
         {
             number--;
-            fixY -= 40;
+            fixY -= taskHeight;
             vec = -1;
         }
         else

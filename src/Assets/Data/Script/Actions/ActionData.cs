@@ -55,6 +55,6 @@ public abstract class ActionData : ScriptableObject
 			return (T)CreateInstance(Type.GetType(_className));
 		}
 
-		throw new Exception("スクリプトの種類が違います(" + base.name + ")");
+		throw new Exception("スクリプトの種類が違います(" + name + ")");
 	}
 }

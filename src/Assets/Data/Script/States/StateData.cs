@@ -29,6 +29,6 @@ public class StateData : ScriptableObject
             return (T)CreateInstance(System.Type.GetType(_className));
         }
 
-        throw new System.Exception("スクリプトの種類が違います(" + base.name + ")");
+        throw new System.Exception("スクリプトの種類が違います(" + name + ")");
     }
 }

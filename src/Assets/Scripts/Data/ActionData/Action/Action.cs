@@ -37,7 +37,7 @@ public abstract class Action
 
     public void setAdditionalCost()
     {
-        this.additionalCost = random.Next(0, (this.maxAdditionalCost));
+        this.additionalCost = random.Next(0, this.maxAdditionalCost);
     }
 
     public abstract UniTask exec(ActionArgs args);

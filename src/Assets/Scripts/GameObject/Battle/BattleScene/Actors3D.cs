@@ -48,11 +48,10 @@ public class Actors3D : MonoBehaviour
         targetslist.Add(new Vector3(-2.3f, -0.2f, 7));
         targetslist.Add(new Vector3(1.4f, -0.2f, 8.5f));
         targetslist.Add(new Vector3(-3.7f, -0.2f, 8.5f));
-        var array = targetslist;
 
         for (int i = 0; i < targets.Count; i++)
         {
-            var cre2 = Instantiate(MonsterPlane, array[i],
+            var cre2 = Instantiate(MonsterPlane, targetslist[i],
                 Quaternion.Euler(-11, 180, 0));
 
             var imgWidth = targets[i].img.width;
